@@ -3,8 +3,6 @@ using System.Security.Cryptography;
 using System.Windows.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using PritaNex.Collections;
-using PritaNex.Visual.WPF;
 using WinForms = System.Windows.Forms;
 
 namespace DynamicWallpaper
