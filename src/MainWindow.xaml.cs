@@ -593,13 +593,13 @@ namespace DynamicWallpaper
                         double nw = 0, nh = 0;
                         if (dw > dh)
                         {
-                            nh = h_screen;
-                            nw = nh / bl_image;
+                            nw = w_screen;
+                            nh = nw * bl_image;
                         }
                         else
                         {
-                            nw = w_screen;
-                            nh = nw * bl_image;
+                            nh = h_screen;
+                            nw = nh / bl_image;
                         }
                         output_bitmap = new System.Drawing.Bitmap(input_bitmap, new System.Drawing.Size((int)nw, (int)nh));
                     }
