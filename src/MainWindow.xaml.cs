@@ -56,9 +56,9 @@ namespace DynamicWallpaper
             if (!createdNew)  
             {
                 MessageBox.Show(App.Lang["alreadyrun"], App.Lang["AppName"], MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                // Shutdown is only queued, so the rest of the constructor still runs for this
-                // instance.
+                // Shutdown is only queued, so the constructor returns here.
                 Application.Current.Shutdown();
+                return;
             }
 
             
@@ -356,8 +356,8 @@ namespace DynamicWallpaper
                     return;
                 }
 
-                // last_time is written in "yyyy-MM-dd h:mm:ss tt" and parsed back with the current
-                // culture.
+                // last_time is written in 24-hour "yyyy-MM-dd HH:mm:ss" and parsed back with the
+                // current culture.
                 DateTime last_time = DateTime.Parse(App.RegSettings["last_time", ""]);
                 if (((DateTime.Now - last_time).TotalSeconds) > (interval_sec))
                 {
@@ -410,7 +410,7 @@ namespace DynamicWallpaper
             if (((DateTime.Now - last_pushdone_time).TotalHours > 24) && (notifypush_worker.IsBusy == false) && (App.Registration.UsedDays > 7))
             {
                 notifypush_worker.RunWorkerAsync(new Tuple<MainWindow>(this));
-                App.RegSettings["last_pushwallpaper"] = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss tt");
+                App.RegSettings["last_pushwallpaper"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             }
         }
 
@@ -636,7 +636,7 @@ namespace DynamicWallpaper
                 // freed promptly.
                 GC.Collect();
                 App.RegSettings["last_wallpaper"] = filepath;
-                App.RegSettings["last_time"] = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss tt");
+                App.RegSettings["last_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             }
             catch (Exception ex)
             {
@@ -759,8 +759,12 @@ namespace DynamicWallpaper
 
         private void button_del_Click(object sender, RoutedEventArgs e)
         {
-            // "Default" is the fallback playlist and cannot be deleted. The check throws if no
-            // playlist is selected.
+            // "Default" is the fallback playlist and cannot be deleted. With no playlist selected
+            // there is nothing to delete.
+            if (comboBox.SelectedItem == null)
+            {
+                return;
+            }
             if (String.Compare(comboBox.SelectedItem.ToString(), "Default", true) == 0)
             {
                 MessageBox.Show(App.Lang["cannot_del_default_list"], App.Lang["AppName"], MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -819,11 +823,11 @@ namespace DynamicWallpaper
                 // Note that you can have more than one file.
                 String[] files = (String[])e.Data.GetData(DataFormats.FileDrop);
 
-                if (files.Length > 0)
+                if ((files.Length > 0) && (copyfiles_worker.IsBusy == false))
                 {
                     progressPanel.Visibility = System.Windows.Visibility.Visible;
-                    // Copying runs on the worker thread. RunWorkerAsync throws if a previous copy
-                    // is still running.
+                    // Copying runs on the worker thread. Files dropped while a previous copy is
+                    // still running are ignored, as RunWorkerAsync would throw.
                     copyfiles_worker.RunWorkerAsync(new Tuple<MainWindow, string[],string>(this,files,comboBox.Text));
                 }
             }
@@ -1094,6 +1098,8 @@ namespace DynamicWallpaper
             {
                 tools.autorun_helper.remove_startup_item("imDesktop");
             }
+            // The helpers drop registry errors, so the box shows what the Run key really holds.
+            checkBox_autorun.IsChecked = autorun_helper.is_startup_item("imDesktop");
         }
 
         private void menuitem_contactus_Click(object sender, RoutedEventArgs e)
@@ -1135,7 +1141,7 @@ namespace DynamicWallpaper
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     String[] files = dialog.FileNames;
-                    if (files.Length > 0)
+                    if ((files.Length > 0) && (copyfiles_worker.IsBusy == false))
                     {
                         progressPanel.Visibility = System.Windows.Visibility.Visible;
                         copyfiles_worker.RunWorkerAsync(new Tuple<MainWindow, string[], string>(this, files, comboBox.Text));

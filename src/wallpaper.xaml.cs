@@ -20,8 +20,9 @@ namespace DynamicWallpaper
             // Virtual screen size spans all monitors, so one window covers the whole desktop.
             this.Width = SystemParameters.VirtualScreenWidth;
             this.Height = SystemParameters.VirtualScreenHeight;
-            // Top and Left are fixed at zero, so a monitor placed left of or above the primary one
-            // is not covered.
+            // Top and Left are zero in the parent: MainWindow makes this window a child of the
+            // desktop's WorkerW (or Progman), whose client area starts at the virtual screen's
+            // origin, so a monitor placed left of or above the primary one is covered too.
             this.Top = 0;
             this.Left = 0;
         }
@@ -32,8 +33,13 @@ namespace DynamicWallpaper
 
             move_to_fullscreen();
 
-            // SystemEvents holds this handler, so the window stays referenced until unsubscribed.
+            // SystemEvents holds this handler, so it is unsubscribed when the window closes.
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)

@@ -13,12 +13,14 @@ namespace DynamicWallpaper.tools
         {
             try
             {
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                if (rk.GetValue(appname) == null)
+                using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
                 {
-                    return false;
+                    if (rk.GetValue(appname) == null)
+                    {
+                        return false;
+                    }
+                    return true;
                 }
-                return true;
             }
             catch
             {
@@ -32,11 +34,13 @@ namespace DynamicWallpaper.tools
         {
             try
             {
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 // An existing entry is left as is, so its stored path is not overwritten.
                 if (!is_startup_item(appname))
                 {
-                    rk.SetValue(appname, System.Windows.Forms.Application.ExecutablePath.ToString());
+                    using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                    {
+                        rk.SetValue(appname, System.Windows.Forms.Application.ExecutablePath.ToString());
+                    }
                 }
             }
             catch
@@ -49,12 +53,14 @@ namespace DynamicWallpaper.tools
         {
             try
             {
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true); 
                 if (is_startup_item(appname))
                 {
-                    // The false flag means a value that has vanished since the check is ignored
-                    // instead of throwing.
-                    rk.DeleteValue(appname, false);
+                    using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                    {
+                        // The false flag means a value that has vanished since the check is ignored
+                        // instead of throwing.
+                        rk.DeleteValue(appname, false);
+                    }
                 }
             }
             catch
