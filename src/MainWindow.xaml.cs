@@ -80,7 +80,7 @@ namespace DynamicWallpaper
                 // Sends message 0x052C to Progman and waits at most 0x3e8 (1000) ms. After it, the
                 // shell is expected to have created a WorkerW window behind the icon layer.
                 // resultA is not used.
-                W32.SendMessageTimeout(progman, 0x052C, new IntPtr(0), IntPtr.Zero, W32.SendMessageTimeoutFlags.SMTO_NORMAL, 0x3e8, out resultA);
+                W32.SendMessageTimeout(progman, 0x052C, IntPtr.Zero, IntPtr.Zero, W32.SendMessageTimeoutFlags.SMTO_NORMAL, 0x3e8, out resultA);
 
                 IntPtr workerw = IntPtr.Zero;
                 // Finds the top-level window that contains SHELLDLL_DefView (the icon view). The
@@ -463,7 +463,6 @@ namespace DynamicWallpaper
             {
                 string lastpath = App.RegSettings["last_wallpaper", ""];
                 string dirname = Path.GetDirectoryName(lastpath);
-                string filename = Path.GetFileName(lastpath);
                 DirectoryInfo di = new DirectoryInfo(dirname);
                 FileInfo[] fs = di.GetFiles("*");
                 if (fs.Length > 0)
@@ -500,7 +499,6 @@ namespace DynamicWallpaper
             {
                 string lastpath = App.RegSettings["last_wallpaper", ""];
                 string dirname = Path.GetDirectoryName(lastpath);
-                string filename = Path.GetFileName(lastpath);
                 DirectoryInfo di = new DirectoryInfo(dirname);
                 FileInfo[] fs = di.GetFiles("*");
                 if (fs.Length > 0)
@@ -523,7 +521,6 @@ namespace DynamicWallpaper
             {
                 string lastpath = App.RegSettings["last_wallpaper", ""];
                 string dirname = Path.GetDirectoryName(lastpath);
-                string filename = Path.GetFileName(lastpath);
                 DirectoryInfo di = new DirectoryInfo(dirname);
                 FileInfo[] fs = di.GetFiles("*");
                 if (fs.Length > 0)

@@ -58,7 +58,7 @@ namespace DynamicWallpaper
             // Rewinding to zero and calling Play again makes the video loop; with LoadedBehavior
             // set to Manual it would not restart by itself. Listeners run before the rewind, once
             // per pass.
-            mediaElement.Position = new TimeSpan(0, 0, 0);
+            mediaElement.Position = TimeSpan.Zero;
             mediaElement.Play();
         }
     }

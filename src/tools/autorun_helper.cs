@@ -39,7 +39,7 @@ namespace DynamicWallpaper.tools
                 {
                     using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
                     {
-                        rk.SetValue(appname, System.Windows.Forms.Application.ExecutablePath.ToString());
+                        rk.SetValue(appname, System.Windows.Forms.Application.ExecutablePath);
                     }
                 }
             }

@@ -20,9 +20,7 @@ namespace DynamicWallpaper.tools
         /// </summary>
         public static PropertyItem getPropertyItemByID(System.Drawing.Image img, int Id)
         {
-            var item = img.PropertyItems.Select(x => x).Where(x => x.Id == Id).FirstOrDefault();
-
-            return item;
+            return img.PropertyItems.Where(x => x.Id == Id).FirstOrDefault();
         }
 
 
@@ -30,7 +28,7 @@ namespace DynamicWallpaper.tools
         {
 
             // 0x0112 is the EXIF Orientation tag. Its first byte holds a value from 1 to 8.
-            var item = bmp.PropertyItems.Select(x => x).Where(x => x.Id == 0x0112).FirstOrDefault();
+            var item = bmp.PropertyItems.Where(x => x.Id == 0x0112).FirstOrDefault();
             if (item != null)
             {
                 // A value of 1, or any value outside 2–8, leaves the bitmap unchanged. Rotation is
