@@ -71,15 +71,15 @@ namespace DynamicWallpaper
         {
             MainWindow win = (e1.Argument as Tuple<MainWindow>).Item1;
             int result = -1;
-            string plugin_ver = "";
+            string server_ver = "";
             string current_ver = "";
 
                 try
                 {
-                    #region get plugin update the version information
+                    #region get server version information
                     using (WebClient wc = new WebClient())
                     {
-                        plugin_ver = wc.DownloadString(App.url_versionfile);
+                        server_ver = wc.DownloadString(App.url_versionfile);
                     }
                     #endregion
 
@@ -91,7 +91,7 @@ namespace DynamicWallpaper
                     #region get compare result
                     // Line breaks and spaces are trimmed from both sides, so a trailing newline on
                     // the server file does not trigger a false update.
-                    if (plugin_ver.Trim(new char[] { '\r', '\n', ' ' }) != (current_ver.Trim(new char[] { '\r', '\n', ' ' })))
+                    if (server_ver.Trim(new char[] { '\r', '\n', ' ' }) != (current_ver.Trim(new char[] { '\r', '\n', ' ' })))
                     {
                         result = 1;
                     }
@@ -105,7 +105,7 @@ namespace DynamicWallpaper
                 {
                     result = -1;
                 }
-            e1.Result = new Tuple<MainWindow, int, string, string>(win, result, current_ver, plugin_ver);
+            e1.Result = new Tuple<MainWindow, int, string, string>(win, result, current_ver, server_ver);
         }
 
         static void CheckUpdate_RunWorkerCompleted(object s1, RunWorkerCompletedEventArgs e1)
@@ -114,11 +114,11 @@ namespace DynamicWallpaper
             MainWindow win = res.Item1;
             int check_result = res.Item2;
             string current_ver = res.Item3;
-            string plugin_ver = res.Item4;
+            string server_ver = res.Item4;
             if (check_result == 1)   //有新版本，提示退出
             {
-                upgrade_prompt taskConfirmTip = new upgrade_prompt(String.Format(App.Lang["VersionUpdateMessage"], current_ver, plugin_ver), win.trayicon);
-                win.trayicon.ShowCustomBalloon(taskConfirmTip, System.Windows.Controls.Primitives.PopupAnimation.Slide, null);
+                upgrade_prompt upgrade_balloon = new upgrade_prompt(String.Format(App.Lang["VersionUpdateMessage"], current_ver, server_ver), win.trayicon);
+                win.trayicon.ShowCustomBalloon(upgrade_balloon, System.Windows.Controls.Primitives.PopupAnimation.Slide, null);
             }
         }
         #endregion

@@ -335,8 +335,8 @@ namespace DynamicWallpaper
             // case, from the last one shown. That keeps the same post from appearing twice.
             if ((wallpapertitle.Length > 0) && (wallpaperurl.Length > 0) && (String.Compare(lastwallpaperurl, wallpaperurl, true) != 0))
             {
-                wallpaper_pusher btn_new = new wallpaper_pusher(wallpapertitle, wallpaperurl, mainwindow.trayicon);
-                mainwindow.trayicon.ShowCustomBalloon(btn_new, System.Windows.Controls.Primitives.PopupAnimation.Slide, null);
+                wallpaper_pusher pusher_balloon = new wallpaper_pusher(wallpapertitle, wallpaperurl, mainwindow.trayicon);
+                mainwindow.trayicon.ShowCustomBalloon(pusher_balloon, System.Windows.Controls.Primitives.PopupAnimation.Slide, null);
                 App.RegSettings["last_pushwallpaper_url"] = wallpaperurl;
             }
         }
@@ -422,8 +422,8 @@ namespace DynamicWallpaper
                 // On first run the main window is shown and a guide balloon opens from the tray.
                 // The flag is cleared at once, so this happens only once.
                 Visibility = Visibility.Visible;
-                firstrun_wizard taskConfirmTip = new firstrun_wizard(trayicon);
-                trayicon.ShowCustomBalloon(taskConfirmTip, System.Windows.Controls.Primitives.PopupAnimation.Slide, null); 
+                firstrun_wizard wizard_balloon = new firstrun_wizard(trayicon);
+                trayicon.ShowCustomBalloon(wizard_balloon, System.Windows.Controls.Primitives.PopupAnimation.Slide, null); 
                 App.RegSettings["first_run"] = "false";
             }
         }
@@ -575,7 +575,7 @@ namespace DynamicWallpaper
                     tools.image_tools.Rotate(input_bitmap);
                     double w_image = input_bitmap.Width;
                     double h_image = input_bitmap.Height;
-                    double bl_image = h_image / w_image;
+                    double ratio_image = h_image / w_image;
                     double w_screen = SystemParameters.VirtualScreenWidth;
                     double h_screen = SystemParameters.VirtualScreenHeight;
                     double dw = w_image - w_screen;
@@ -591,12 +591,12 @@ namespace DynamicWallpaper
                         if (dw > dh)
                         {
                             nw = w_screen;
-                            nh = nw * bl_image;
+                            nh = nw * ratio_image;
                         }
                         else
                         {
                             nh = h_screen;
-                            nw = nh / bl_image;
+                            nw = nh / ratio_image;
                         }
                         output_bitmap = new System.Drawing.Bitmap(input_bitmap, new System.Drawing.Size((int)nw, (int)nh));
                     }
@@ -977,13 +977,13 @@ namespace DynamicWallpaper
             {
                 // The language currently in use is disabled in the menu, so it cannot be chosen
                 // again.
-                bool en = (App.RegSettings["langFile", "English.xml"].Equals(fi.Name));
+                bool in_use = (App.RegSettings["langFile", "English.xml"].Equals(fi.Name));
                 data.LangMenuItem item = new data.LangMenuItem()
                 {
                     FullName = fi.FullName,
                     Name = fi.Name,
                     DisplayName = System.IO.Path.GetFileNameWithoutExtension(fi.Name),
-                    Enabled = (!en),
+                    Enabled = (!in_use),
                     Command = lmc,
                     IconPath = fi.DirectoryName + "\\" + System.IO.Path.GetFileNameWithoutExtension(fi.Name) + ".png",
                 };
