@@ -28,7 +28,7 @@ namespace DynamicWallpaper.tools
         {
 
             // 0x0112 is the EXIF Orientation tag. Its first byte holds a value from 1 to 8.
-            var item = bmp.PropertyItems.Where(x => x.Id == 0x0112).FirstOrDefault();
+            var item = getPropertyItemByID(bmp, 0x0112);
             if (item != null)
             {
                 // A value of 1, or any value outside 2–8, leaves the bitmap unchanged. Rotation is
